@@ -1,0 +1,68 @@
+/*
+ * Does the hosting page's part: loads the presentation from the site given as the argument
+ * (e.g. http://127.0.0.1:8000/) and prints what the player's views would show.
+ */
+using System;
+using System.Threading;
+using System.Windows.Browser;
+using System.Windows.Media.Imaging;
+using PresentationLibrary;
+
+namespace Player
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            string site = args[0];
+            HtmlPage.Document.DocumentUri = new Uri(site + "index.html");
+            DataLoader loader = new DataLoader(site + "media/", site + "data/", "Config.xml", "TOC.xml",
+                "captions.xml", "resources.xml", DataLoaderStartupType.Http);
+
+            PresentationReadyEventArgs loaded = null;
+            ManualResetEvent ready = new ManualResetEvent(false);
+            loader.PresentationReady += delegate(object sender, PresentationReadyEventArgs e)
+            {
+                loaded = e;
+                ready.Set();
+            };
+            loader.BeginGetPresentation();
+            ready.WaitOne();
+
+            Presentation p = loaded.Presentation;
+            Configurations c = loaded.Configurations;
+            Console.WriteLine("Title: " + c.PresentationTitle);
+            Console.WriteLine("Main media: " + c.MainMediaUri);
+            Console.WriteLine("Demo icon: " + c.DemoIconUri);
+            Console.WriteLine("Logo: " + ((BitmapImage)c.Logo).UriSource);
+            Console.WriteLine("Background: " + ((BitmapImage)c.BackgroundImg).UriSource);
+            Console.WriteLine("Training mode: " + c.TrainingMode + ", timer: " + c.ShowPresentationTimer
+                + ", fast forward: " + c.EnableFastForward);
+
+            Console.WriteLine("Chapters:");
+            foreach (Section s in p.AllSections)
+            {
+                string indent = new string(' ', 2 + 2 * s.NestingLevel);
+                Console.WriteLine(indent + s.Title + " at " + s.StartTime);
+                foreach (Slide slide in s.Slides)
+                {
+                    Console.WriteLine(indent + "  " + slide.Type + " " + slide.AssetUri + " at " + slide.StartTime
+                        + ", shows " + ((BitmapImage)slide.Asset).UriSource);
+                }
+            }
+
+            Console.WriteLine("Captions:");
+            foreach (Caption caption in p.AllCaptions)
+                Console.WriteLine("  " + caption.StartTime + " " + caption.CaptionText);
+
+            Console.WriteLine("Resources:");
+            foreach (Resource r in p.Resources)
+                Console.WriteLine("  " + r.DisplayTxt + ": " + r.ResourceUri);
+
+            p.CurrentSlide = p.AllSlides[p.AllSlides.Count - 1];
+            Console.WriteLine("Thumbnail strip at the last slide:");
+            foreach (Slide slide in p.CurrentSlides)
+                Console.WriteLine("  " + slide.VideoName);
+        }
+    }
+}
