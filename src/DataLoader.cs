@@ -489,6 +489,20 @@ namespace PresentationLibrary
                     configurations.EnableFastForward = true;
             }
 
+            // Skin Color
+            element = config.Element("SkinColor");
+            if (element != null && element.Value != "")
+            {
+                try
+                {
+                    configurations.SkinColor = HexStringToColor(element.Value);
+                }
+                catch (Exception e)
+                {
+                    HtmlPage.Window.Alert("The SkinColor for your Presentation is invalid.");
+                }
+            }
+
             isConfigurationsReady = true;
         }
 

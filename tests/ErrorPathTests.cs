@@ -32,18 +32,20 @@ namespace PresentationLibrary.Tests
         }
 
         [Fact]
-        public void BadCaptionResourceAndSwitchValuesGetDefaults()
+        public void BadCaptionResourceSwitchAndColourValuesGetDefaults()
         {
             PresentationReadyEventArgs e = Host.Serve(JobTests.Toc,
                 "<captions><caption text='Hi' startTime='soon' /></captions>",
                 "<resources><resource text='Guide' uri='docs/guide.pdf' /></resources>",
-                "<PresentationConfigurations><TrainingMode>yes</TrainingMode></PresentationConfigurations>");
+                "<PresentationConfigurations><TrainingMode>yes</TrainingMode><SkinColor>#33669Z</SkinColor></PresentationConfigurations>");
             Assert.Equal(TimeSpan.Zero, e.Presentation.AllCaptions[0].StartTime);
             Assert.Equal("Guide", e.Presentation.Resources[0].DisplayTxt);
             Assert.Null(e.Presentation.Resources[0].ResourceUri);
             Assert.False(e.Configurations.TrainingMode);
+            Assert.Equal(new System.Windows.Media.Color(), e.Configurations.SkinColor);
             Assert.Contains("The startTime for one of your Captions is invalid.", Host.Alerts);
             Assert.Contains("The URL for one of your Resources is invalid.", Host.Alerts);
+            Assert.Contains("The SkinColor for your Presentation is invalid.", Host.Alerts);
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace PresentationLibrary.Tests
         public const string Config = @"<PresentationConfigurations>
   <PresentationTitle>Tour</PresentationTitle><MainMediaSource>video/main.mp4</MainMediaSource>
   <DemoIcon>demo.png</DemoIcon><LogoSource>logo.png</LogoSource><BackgroundImage>bg.png</BackgroundImage>
-  <TrainingMode>TRUE</TrainingMode><ShowTimer>true</ShowTimer><FFEnabled>yes</FFEnabled>
+  <TrainingMode>TRUE</TrainingMode><ShowTimer>true</ShowTimer><FFEnabled>yes</FFEnabled><SkinColor>#336699</SkinColor>
 </PresentationConfigurations>";
 
         public static string Strip(int count)
@@ -110,6 +110,7 @@ namespace PresentationLibrary.Tests
             Assert.True(c.TrainingMode);
             Assert.True(c.ShowPresentationTimer);
             Assert.False(c.EnableFastForward);
+            Assert.Equal(new byte[] { 255, 51, 102, 153 }, new[] { c.SkinColor.A, c.SkinColor.R, c.SkinColor.G, c.SkinColor.B });
         }
 
         [Fact]

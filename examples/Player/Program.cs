@@ -38,6 +38,8 @@ namespace Player
             Console.WriteLine("Background: " + ((BitmapImage)c.BackgroundImg).UriSource);
             Console.WriteLine("Training mode: " + c.TrainingMode + ", timer: " + c.ShowPresentationTimer
                 + ", fast forward: " + c.EnableFastForward);
+            Console.WriteLine("Skin colour: A=" + c.SkinColor.A + " R=" + c.SkinColor.R + " G=" + c.SkinColor.G
+                + " B=" + c.SkinColor.B);
 
             Console.WriteLine("Chapters:");
             foreach (Section s in p.AllSections)
