@@ -90,9 +90,9 @@ namespace PresentationLibrary
         }
         public void BeginGetPresentation()
         {
-            // Only the Http startup type starts any download; for any other value no callback runs
-            // and PresentationReady is never raised.
-            if (startupType == DataLoaderStartupType.Http)
+            // Http and File start the same four downloads: WebClient reads http addresses and file
+            // addresses (or absolute paths) alike.
+            if (startupType == DataLoaderStartupType.Http || startupType == DataLoaderStartupType.File)
             {
 
                 // Each file gets its own WebClient, so the four requests run concurrently and each

@@ -3,6 +3,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using PresentationLibrary;
@@ -161,6 +162,30 @@ namespace PresentationLibrary.Tests
             Assert.Same(all[1], p.CurrentSection);
             Assert.Same(p.AllCaptions[0], p.CurrentCaption);
             Assert.Equal(new[] { "CurrentSection", "CurrentCaption" }, announced);
+        }
+
+        [Fact]
+        public void LoadsFromALocalFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(folder + "data");
+            File.WriteAllText(folder + "data/TOC.xml", Toc);
+            File.WriteAllText(folder + "data/captions.xml", Captions);
+            File.WriteAllText(folder + "data/resources.xml", Resources);
+            File.WriteAllText(folder + "data/Config.xml", Config);
+            try
+            {
+                PresentationReadyEventArgs e = Host.Load(folder, DataLoaderStartupType.File);
+                Assert.Equal(1, Host.Fired);
+                Assert.Equal(4, e.Presentation.AllSections.Count);
+                Assert.Equal(2, e.Presentation.AllCaptions.Count);
+                Assert.Equal("Tour", e.Configurations.PresentationTitle);
+                Assert.Equal(new Uri(folder + "media/a.png"), e.Presentation.AllSlides[0].AssetUri);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

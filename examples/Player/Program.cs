@@ -1,8 +1,10 @@
 /*
  * Does the hosting page's part: loads the presentation from the site given as the argument
- * (e.g. http://127.0.0.1:8000/) and prints what the player's views would show.
+ * (e.g. http://127.0.0.1:8000/, or a local folder such as examples/site/) and prints what the
+ * player's views would show.
  */
 using System;
+using System.IO;
 using System.Threading;
 using System.Windows.Browser;
 using System.Windows.Media.Imaging;
@@ -14,10 +16,17 @@ namespace Player
     {
         static void Main(string[] args)
         {
+            // A local folder is loaded from disk, anything else over HTTP.
             string site = args[0];
+            DataLoaderStartupType startupType = DataLoaderStartupType.Http;
+            if (Directory.Exists(site))
+            {
+                site = Path.GetFullPath(site);
+                startupType = DataLoaderStartupType.File;
+            }
             HtmlPage.Document.DocumentUri = new Uri(site + "index.html");
             DataLoader loader = new DataLoader(site + "media/", site + "data/", "Config.xml", "TOC.xml",
-                "captions.xml", "resources.xml", DataLoaderStartupType.Http);
+                "captions.xml", "resources.xml", startupType);
 
             PresentationReadyEventArgs loaded = null;
             ManualResetEvent ready = new ManualResetEvent(false);
