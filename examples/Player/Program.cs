@@ -57,7 +57,7 @@ namespace Player
                 Console.WriteLine(indent + s.Title + " at " + s.StartTime);
                 foreach (Slide slide in s.Slides)
                 {
-                    Console.WriteLine(indent + "  " + slide.Type + " " + slide.AssetUri + " at " + slide.StartTime
+                    Console.WriteLine(indent + "  - " + slide.Type + " " + slide.AssetUri + " at " + slide.StartTime
                         + ", shows " + ((BitmapImage)slide.Asset).UriSource);
                 }
             }
