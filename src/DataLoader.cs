@@ -518,6 +518,8 @@ namespace PresentationLibrary
             catch (Exception exception)
             {
                 HtmlPage.Window.Alert("TOC.xml is either invalid or missing.");
+                // Substitutes an empty root so LoadTOC still runs and sets its flag.
+                doc = XDocument.Load(new StringReader("<sections />"));
             }
 
 
@@ -582,6 +584,9 @@ namespace PresentationLibrary
             catch (Exception exception)
             {
                 HtmlPage.Window.Alert("Config.xml is either invalid or missing.");
+                // Substitutes an empty root so LoadConfig still runs, keeps the defaults and sets
+                // its flag.
+                doc = XDocument.Load(new StringReader("<PresentationConfigurations />"));
             }
 
             LoadConfig(doc);

@@ -91,11 +91,12 @@ namespace PresentationLibrary
             get
             {
                 List<Slide> list = new List<Slide>(slidesToDisplay);
-                // Starts at the index of FirstSlideThumb and takes min(6, AllSlides.Count) slides.
+                // Starts at the index of FirstSlideThumb, or at 0 while none is set, and takes
+                // min(6, AllSlides.Count) slides.
                 // The CurrentSlide setter and MoveToNextThumb keep that start at or below Count -
                 // 6, or at 0 when there are fewer slides, so j stays inside the list. A new list
                 // is built on every read.
-                for (int i = 1, j = AllSlides.IndexOf(FirstSlideThumb); i <= slidesToDisplay && i <= AllSlides.Count; i++, j++)
+                for (int i = 1, j = Math.Max(AllSlides.IndexOf(FirstSlideThumb), 0); i <= slidesToDisplay && i <= AllSlides.Count; i++, j++)
                 {
                     Slide slide = AllSlides[j];
                     list.Add(slide);
@@ -240,7 +241,7 @@ namespace PresentationLibrary
 
         public void MoveToNextThumb()
         {
-            int index = AllSlides.IndexOf(FirstSlideThumb);
+            int index = Math.Max(AllSlides.IndexOf(FirstSlideThumb), 0);
             // Example with 10 slides: the start can rise to index 4, showing 4..9. With six or
             // fewer slides, Count - 6 is 0 or less and the strip never moves.
             if (index < AllSlides.Count - slidesToDisplay)

@@ -1,6 +1,7 @@
 /*
  * The loader's error paths: bad values get their default and an alert, missing optional files give
- * nothing, and loading goes on. Also the thumbnail strip with fewer slides than it shows.
+ * nothing, a missing TOC or config gives an alert, and loading goes on. Also the thumbnail strip
+ * with fewer slides than it shows.
  */
 using System;
 using System.Linq;
@@ -56,6 +57,17 @@ namespace PresentationLibrary.Tests
             Assert.Empty(e.Presentation.AllCaptions);
             Assert.Empty(e.Presentation.Resources);
             Assert.Equal("", Host.Alerts);
+        }
+
+        [Fact]
+        public void MissingTocAndBrokenConfigAlertAndStillGetReady()
+        {
+            PresentationReadyEventArgs e = Host.Serve(null, null, null, "<broken");
+            Assert.Equal(1, Host.Fired);
+            Assert.Empty(e.Presentation.AllSections);
+            Assert.False(e.Configurations.TrainingMode);
+            Assert.Contains("TOC.xml is either invalid or missing.", Host.Alerts);
+            Assert.Contains("Config.xml is either invalid or missing.", Host.Alerts);
         }
 
         [Fact]

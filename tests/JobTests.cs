@@ -122,6 +122,9 @@ namespace PresentationLibrary.Tests
             p.PropertyChanged += (sender, e) => announced.Add(e.PropertyName);
             List<Slide> slides = p.AllSlides;
 
+            Assert.Equal(slides.Take(6), p.CurrentSlides);
+            p.MoveToNextThumb();
+            Assert.Same(slides[1], p.FirstSlideThumb);
             p.CurrentSlide = slides[6];
             Assert.Equal(slides.Skip(2), p.CurrentSlides);
             Assert.Contains("CurrentSlide", announced);

@@ -70,7 +70,8 @@ namespace Player
             foreach (Resource r in p.Resources)
                 Console.WriteLine("  " + r.DisplayTxt + ": " + r.ResourceUri);
 
-            p.CurrentSlide = p.AllSlides[p.AllSlides.Count - 1];
+            if (p.AllSlides.Count > 0)
+                p.CurrentSlide = p.AllSlides[p.AllSlides.Count - 1];
             Console.WriteLine("Thumbnail strip at the last slide:");
             foreach (Slide slide in p.CurrentSlides)
                 Console.WriteLine("  " + slide.VideoName);
