@@ -632,16 +632,12 @@ namespace PresentationLibrary
             string hexB = hc.Substring(6, 2);
             try
             {
-                // Convert each to hex
-                String intA = int.Parse(hexA, System.Globalization.NumberStyles.AllowHexSpecifier).ToString();
-                String intR = int.Parse(hexR, System.Globalization.NumberStyles.AllowHexSpecifier).ToString();
-                String intG = int.Parse(hexG, System.Globalization.NumberStyles.AllowHexSpecifier).ToString();
-                String intB = int.Parse(hexB, System.Globalization.NumberStyles.AllowHexSpecifier).ToString();
-
-                // Each pair is parsed as hex into an int, and its decimal text is then parsed as a
-                // byte; a non-hex pair throws and is rethrown as ArgumentException.
-                return Color.FromArgb(byte.Parse(intA), byte.Parse(intR),
-                byte.Parse(intG), byte.Parse(intB));
+                // Each pair is parsed as a hex byte; a non-hex pair throws and is rethrown as
+                // ArgumentException.
+                return Color.FromArgb(byte.Parse(hexA, System.Globalization.NumberStyles.AllowHexSpecifier),
+                byte.Parse(hexR, System.Globalization.NumberStyles.AllowHexSpecifier),
+                byte.Parse(hexG, System.Globalization.NumberStyles.AllowHexSpecifier),
+                byte.Parse(hexB, System.Globalization.NumberStyles.AllowHexSpecifier));
             }
             catch
             {
